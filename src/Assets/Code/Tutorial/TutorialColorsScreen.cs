@@ -1,0 +1,50 @@
+using UnityEngine;
+
+// Tutorials
+using DiscoDave.ColorPopulation;
+
+namespace DiscoDave
+{
+    public class TutorialColorsScreen : MonoBehaviour, FENBENOR.IScreen
+    {
+        [Atlas.Dependency] private ITutorial _tutorial;
+        [Atlas.Dependency] private FENBENOR.Coroutines _coroutines;
+
+        public void Init()
+        {
+            IOC.InjectDependeciesInto(this);
+        }
+
+        public void AddedToStack(FENBENOR.ScreenParams paramz)
+        {
+            BecameVisible();
+            _coroutines.StartCoroutine(NotifyTutorialAfter(0.5f));
+        }
+
+        private System.Collections.IEnumerator NotifyTutorialAfter(float delay)
+        {
+            float passed = 0;
+            while (passed < delay)
+            {
+                passed += Time.unscaledDeltaTime;
+                yield return null;
+            }
+            _tutorial.Consume(TutorialEvents.TutorialColorTimeout);
+        }
+
+        public void RemovedFromStack()
+        {
+            BecameHidden();
+        }
+
+        public void BecameHidden()
+        {
+            gameObject.SetActive(false);
+        }
+
+        public void BecameVisible()
+        {
+            gameObject.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine.Analytics;
+
+namespace FENBENOR
+{
+	public class EmptyAnalytics : IAnalytics
+	{
+		public void Log(AnalyticsEvent analyticsEvent)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DiscoDave
+{
+	[RequireComponent(typeof(Renderer))]
+	public class MaterialInstancer : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace FENBENOR
+{
+	public class ConsoleLogger : ILogger
+	{
+		public ConsoleLogger()
+		{
+		}
+
+		public void Log(string message)
+		{
+			Debug.Log(message);
+		}
+	}
+}

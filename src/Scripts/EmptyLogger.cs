@@ -1,0 +1,13 @@
+namespace FENBENOR
+{
+	public class EmptyLogger : ILogger
+	{
+		public EmptyLogger()
+		{
+		}
+
+		public void Log(string message)
+		{
+		}
+	}
+}
