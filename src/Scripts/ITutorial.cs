@@ -17,6 +17,11 @@ namespace DiscoDave
 		}
 	}
 
+	public interface ITutorial
+	{
+		void Consume(TutorialEvent evnt);
+	}
+
 	public class EmptyTutorial : ITutorial
 	{
 		public void Consume(TutorialEvent evnt) { }

@@ -99,6 +99,7 @@ namespace UnityEngine
         }
 
         public Transform transform => _transform;
+        public GameObject gameObject => this;
         public string tag { get { return _tag; } set { _tag = value; } }
         public int layer { get { return _layer; } set { _layer = value; } }
         public bool activeSelf => _activeSelf;

@@ -162,7 +162,7 @@ namespace DiscoDave
 			_sfxSource.PlayOneShot(_sfxHighScore);
 		}
 
-		public void PlayScoreTick(float pitch)
+		public void PlayScoreTick(float pitch = 1f)
 		{
 			_scoretickSource.pitch = pitch;
 			_scoretickSource.PlayOneShot(_sfxScoreTick, 0.5f);

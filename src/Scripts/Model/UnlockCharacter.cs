@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using FENBENOR;
 using FENBENOR.IAP;
-using FENBENOR.Ads;
 
 using UnityEngine;
 
@@ -17,6 +16,14 @@ namespace DiscoDave
         private PlayerProfile _playerProfile;
         private List<CharacterDef> _allCharacters;
         private Dictionary<string, CharacterOffer> _charactersData;
+
+        public CharacterUnlocker(Shop shop, PlayerProfile playerProfile, List<CharacterDef> allCharacters, Dictionary<string, CharacterOffer> charactersData)
+        {
+            _shop = shop;
+            _playerProfile = playerProfile;
+            _allCharacters = allCharacters;
+            _charactersData = charactersData;
+        }
 
         public void IAPUnlock(string productId)
         {

@@ -16,7 +16,7 @@ namespace DiscoDave {
 		}
 
 		public void SetAvailable (bool available) {
-			var color = available ? Character.CharacterColor.Default : Character.CharacterColor.Black;
+			var color = available ? Character.CharacterColor.Default : Character.CharacterColor.Locked;
 			Character.ChangeColor (_character, color);
 		}
 	}

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 // Tutorials
-using DiscoDave.ColorPopulation;
 
 namespace DiscoDave
 {

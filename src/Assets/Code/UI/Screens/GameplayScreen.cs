@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // COMBO
-using DiscoDave.ComboPopulation;
 using FENBENOR.IAP;
 
 namespace DiscoDave

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // Filter
-using DiscoDave.Filters;
 
 namespace DiscoDave
 {

@@ -36,6 +36,7 @@ namespace DiscoDave
             _uiActivator.AddGroup(HIDE_WHEN_HIDDEN, gameObject, _giftCoins.gameObject,
                 _giftPanel, _continueButton.gameObject, _canvas3DCamera);
             _uiActivator.AddGroup(TO_SHOW_AFTER_ANIMATION, _continueButton.gameObject);
+            _continueButton.onClick.AddListener(() => _screenStack.Pop());
         }
 
         public void AddedToStack(FENBENOR.ScreenParams paramz)

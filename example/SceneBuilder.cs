@@ -1,0 +1,155 @@
+// Does what the scene asset does in Unity: builds the camera, Main with its screens and board, and the
+// placeholder prefabs whose structure the game looks up. Every unassigned serialized reference gets a blank.
+using System;
+using System.Linq;
+using System.Reflection;
+using DiscoDave;
+using FENBENOR;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class SceneBuilder
+    {
+        private const BindingFlags FIELDS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        public static void Build()
+        {
+            var root = new GameObject("Scene");
+            root.SetActive(false);
+
+            var camera = Child(root.transform, "Main Camera");
+            camera.tag = "MainCamera";
+            Add<Camera>(camera);
+            Add<AudioSource>(camera);
+            var audio = Add<DiscoAudio>(camera);
+            Add<ToneChanger>(camera);
+            Set(audio, "_sfxStreak", new[] { new AudioClip() });
+
+            var main = Add<Main>(Child(root.transform, "Main"));
+            Get<Board>(main, "_board").transform.SetParent(Get<GameObject>(main, "_sceneParent").transform, false);
+
+            var board = Get<Board>(main, "_board");
+            var tile = Get<Tile>(board, "_tilePrefab");
+            tile.gameObject.tag = "Tile";
+            Add<Renderer>(tile.gameObject);
+            var coin = Get<GameObject>(board, "_coinPrefab");
+            coin.tag = "Coin";
+            Add<BoxCollider>(coin).isTrigger = true;
+            Add<BoxCollider>(Get<Character>(main, "_characterHolderPrefab").gameObject);
+            foreach (var character in GameCharacters.All)
+            {
+                Resources.Register(character.PrefabPath, CharacterModel(character.Name));
+            }
+
+            Set(Get<ReviveScreen>(main, "_reviveScreen"), "_reviveTime", 5);
+            var shareCamera = Get<ShareCamera>(Get<GameOverScreen>(main, "_gameOverScreen"), "_shareCamera");
+            Set(shareCamera, "_imageWidth", 512);
+            Set(shareCamera, "_imageHeight", 512);
+            var mainMenu = Get<MainMenuScreen>(main, "_mainMenuScreen");
+            Get<Text>(mainMenu, "_highScore").transform.SetParent(Get<GameObject>(mainMenu, "_statsBanner").transform, false);
+            Get<Text>(mainMenu, "_coins").transform.SetParent(Get<GameObject>(mainMenu, "_statsBanner").transform, false);
+            var logo = Get<LogoAnimation>(mainMenu, "_logoAnimation");
+            logo.transform.SetParent(root.transform, false);
+            Set(Get<GameplayScreen>(main, "_gameplayScreen"), "_logoAnimation", logo);
+            var tapToPlay = Child(Get<GameObject>(mainMenu, "_tapToPlay").transform, "tapToPlayText");
+            Add<TextLocalizerTag>(tapToPlay).Id = "TAP_TO_PLAY";
+
+            foreach (var screen in typeof(Main).GetFields(FIELDS).Select(f => f.GetValue(main)).OfType<IScreen>().OfType<Component>())
+            {
+                screen.gameObject.SetActive(false);
+            }
+            root.SetActive(true);
+        }
+
+        // A character model: a body with a renderer and the four limbs that GameData looks up.
+        private static GameObject CharacterModel(string name)
+        {
+            var model = new GameObject(name);
+            Engine.MarkAsset(model);
+            Add<Renderer>(model);
+            foreach (var limb in new[] { "LeftArm", "RightArm", "LeftLeg", "RightLeg" })
+            {
+                Child(model.transform, limb);
+            }
+            return model;
+        }
+
+        private static GameObject Child(Transform parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.SetParent(parent, false);
+            return child;
+        }
+
+        private static T Add<T>(GameObject go) where T : Component => (T)AddAndFill(go, typeof(T));
+
+        private static Component AddAndFill(GameObject go, Type type)
+        {
+            var component = go.GetComponent(type) ?? go.AddComponent(type);
+            foreach (var c in go.GetComponentsInChildren<Component>(true).Where(c => c.gameObject == go))
+            {
+                Fill(c);
+            }
+            return component;
+        }
+
+        // Fills every unassigned serialized field with a blank child, component, asset or prefab.
+        private static void Fill(Component component)
+        {
+            if (component is Renderer renderer && renderer.sharedMaterial == null)
+            {
+                renderer.sharedMaterial = new Material();
+            }
+            for (Type t = component.GetType(); t != typeof(Component); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(FIELDS).Where(f => f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                {
+                    if (field.GetValue(component) != null && !(field.GetValue(component) is UnityEngine.Object o && o == null))
+                    {
+                        continue;
+                    }
+                    object blank = Blank(component, field.FieldType, field.Name.TrimStart('_'));
+                    if (blank != null)
+                    {
+                        field.SetValue(component, blank);
+                    }
+                }
+            }
+        }
+
+        private static object Blank(Component owner, Type type, string name)
+        {
+            if (type.IsArray)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (name.EndsWith("Prefab"))
+            {
+                var prefab = new GameObject(name);
+                Engine.MarkAsset(prefab);
+                return type == typeof(GameObject) ? (object)prefab : AddAndFill(prefab, type);
+            }
+            if (type == typeof(GameObject))
+            {
+                return Child(owner.transform, name);
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                return AddAndFill(Child(owner.transform, name), type);
+            }
+            if (typeof(UnityEngine.Object).IsAssignableFrom(type) || (type.IsClass && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null))
+            {
+                return Activator.CreateInstance(type, true);
+            }
+            return null;
+        }
+
+        private static T Get<T>(object owner, string field) => (T)FieldOf(owner, field).GetValue(owner);
+
+        private static void Set(object owner, string field, object value) => FieldOf(owner, field).SetValue(owner, value);
+
+        private static FieldInfo FieldOf(object owner, string field) => owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+    }
+}
