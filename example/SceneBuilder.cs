@@ -53,8 +53,8 @@ namespace Example
             var logo = Get<LogoAnimation>(mainMenu, "_logoAnimation");
             logo.transform.SetParent(root.transform, false);
             Set(Get<GameplayScreen>(main, "_gameplayScreen"), "_logoAnimation", logo);
-            var tapToPlay = Child(Get<GameObject>(mainMenu, "_tapToPlay").transform, "tapToPlayText");
-            Add<TextLocalizerTag>(tapToPlay).Id = "TAP_TO_PLAY";
+            Add<TextLocalizerTag>(Child(Get<GameObject>(mainMenu, "_tapToPlay").transform, "tapToPlayLabel")).Id = "TAP_TO_PLAY";
+            Add<TextLocalizerTag>(Child(Get<GameObject>(mainMenu, "_statsBanner").transform, "bestLabel")).Id = "BEST";
 
             foreach (var screen in typeof(Main).GetFields(FIELDS).Select(f => f.GetValue(main)).OfType<IScreen>().OfType<Component>())
             {
@@ -137,7 +137,12 @@ namespace Example
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                return AddAndFill(Child(owner.transform, name), type);
+                var component = AddAndFill(Child(owner.transform, name), type);
+                if (component is Button)
+                {
+                    Add<Text>(Child(component.transform, "label"));
+                }
+                return component;
             }
             if (typeof(UnityEngine.Object).IsAssignableFrom(type) || (type.IsClass && type != typeof(string) && type.GetConstructor(Type.EmptyTypes) != null))
             {

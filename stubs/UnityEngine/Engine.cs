@@ -97,6 +97,7 @@ namespace UnityEngine
         private static readonly HashSet<(Collider, Collider)> _contacts = new HashSet<(Collider, Collider)>();
         private static readonly Dictionary<(Type, string), MethodInfo> _messages = new Dictionary<(Type, string), MethodInfo>();
         private static int _frame;
+        private static bool _inFrame;
 
         // Marks the object and what hangs below it as an asset: it takes no part in the loop.
         public static void MarkAsset(GameObject go)
@@ -109,6 +110,7 @@ namespace UnityEngine
         public static void Frame(float seconds)
         {
             _frame++;
+            _inFrame = true;
             Time.unscaledDeltaTime = seconds;
             Time.deltaTime = seconds * Time.timeScale;
             Time.unscaledTime += seconds;
@@ -133,6 +135,7 @@ namespace UnityEngine
                 c.EndOfFrame = false;
                 Step(c);
             }
+            _inFrame = false;
         }
 
         // Sends OnApplicationQuit, as Unity does when the player quits, and saves PlayerPrefs.
@@ -238,7 +241,8 @@ namespace UnityEngine
 
         private static void Step(Coroutine c)
         {
-            c.SteppedFrame = _frame;
+            // Between frames (the host's input), a step belongs to the coming frame.
+            c.SteppedFrame = _inFrame ? _frame : _frame + 1;
             c.WaitFor = null;
             c.WaitUntil = 0;
             while (!c.Done && c.Routines.Count > 0)

@@ -152,11 +152,14 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // Searches the object itself, then its active children (all of them when includeInactive).
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
             found.AddRange(go._components.OfType<T>());
-            foreach (var child in go._transform._children.ToArray()) Collect(child.gameObject, includeInactive, found);
+            foreach (var child in go._transform._children.ToArray())
+            {
+                if (includeInactive || child.gameObject.activeSelf) Collect(child.gameObject, includeInactive, found);
+            }
         }
     }
 

@@ -73,26 +73,26 @@ namespace DiscoDave
 				Repaint(tile);
 			}
 			DestroyCoin();
+			_streak = 0;
 			NewComboColor();
 		}
 
+		// A landing on the combo colour goes on with the streak, and the next combo colour is another one.
 		public bool UpdateHit(Tile tile, int colorIndex)
 		{
-			if (colorIndex != _comboColorIndex)
+			bool hit = colorIndex == _comboColorIndex;
+			_streak = hit ? _streak + 1 : 0;
+			NewComboColor();
+			if (hit)
 			{
-				NewComboColor();
-				return false;
+				if (_streak <= _comboLights.Length)
+				{
+					_comboLights[_streak - 1].Highlight();
+				}
+				tile.Pulsate(_pulseCurve);
+				_spectrumProcessor.HighlightVisuals();
 			}
-
-			if (_streak < _comboLights.Length)
-			{
-				_comboLights[_streak].SwitchState(SquareLight.LightState.FullyLit);
-				_comboLights[_streak].Highlight();
-			}
-			_streak++;
-			tile.Pulsate(_pulseCurve);
-			_spectrumProcessor.HighlightVisuals();
-			return true;
+			return hit;
 		}
 
 		public int GetComboColorIndex()
@@ -158,13 +158,17 @@ namespace DiscoDave
 
 		private void NewComboColor()
 		{
-			_streak = 0;
-			_comboColorIndex = RandomColorIndex();
-			Color color = _colors[_comboColorIndex];
-			foreach (SquareLight light in _comboLights)
+			int previous = _comboColorIndex;
+			_comboColorIndex = Random.Range(0, _colors.Length - 1);
+			if (_comboColorIndex >= previous)
 			{
-				light.SetColor(color);
-				light.SwitchState(SquareLight.LightState.HalfLit);
+				_comboColorIndex++;
+			}
+			Color color = _colors[_comboColorIndex];
+			for (int i = 0; i < _comboLights.Length; i++)
+			{
+				_comboLights[i].SetColor(color);
+				_comboLights[i].SwitchState(i < _streak ? SquareLight.LightState.FullyLit : SquareLight.LightState.HalfLit);
 			}
 			_spectrumProcessor.SetColor(color);
 		}
