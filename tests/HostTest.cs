@@ -36,6 +36,7 @@ namespace DiscoDave.Tests
             Console.SetOut(Log);
             Engine.DestroyScene();
             Time.timeScale = 1f;
+            Application.platform = RuntimePlatform.LinuxPlayer;
             UnityPurchasing.ApprovePurchasesForTests(false);
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "discodave-tests", Guid.NewGuid().ToString("N"));
             LanguageManager.Instance.ChangeLanguage("en-US");

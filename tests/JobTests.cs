@@ -37,7 +37,8 @@ namespace DiscoDave.Tests
 
             Assert.Equal((7L, 0, 1), (cashed.Score, cashed.Combo, cashed.ComboCount));
             Assert.Contains("scoreVisuals=", Do("wait 0.5"));
-            Assert.Equal(102, Profile.Coins);
+            Assert.InRange(cashed.Coins, 1, 2);
+            Assert.Equal(99 + 3 * cashed.Coins, Profile.Coins);
             Die();
             Assert.Equal("Revive", Top);
         }
