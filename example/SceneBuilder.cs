@@ -50,6 +50,8 @@ namespace Example
             var mainMenu = Get<MainMenuScreen>(main, "_mainMenuScreen");
             Get<Text>(mainMenu, "_highScore").transform.SetParent(Get<GameObject>(mainMenu, "_statsBanner").transform, false);
             Get<Text>(mainMenu, "_coins").transform.SetParent(Get<GameObject>(mainMenu, "_statsBanner").transform, false);
+            var shop = Get<ShopScreen>(main, "_shopScreen");
+            Get<Button>(shop, "_restoreButton").transform.SetParent(Get<GameObject>(shop, "_restoreArea").transform, false);
             var logo = Get<LogoAnimation>(mainMenu, "_logoAnimation");
             logo.transform.SetParent(root.transform, false);
             Set(Get<GameplayScreen>(main, "_gameplayScreen"), "_logoAnimation", logo);

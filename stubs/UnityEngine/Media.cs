@@ -212,14 +212,13 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
-        public AudioClip lastOneShot { get; private set; }
 
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
         public void UnPause() => isPlaying = clip != null;
-        public void PlayOneShot(AudioClip oneShot) => lastOneShot = oneShot;
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) => lastOneShot = oneShot;
+        public void PlayOneShot(AudioClip oneShot) { }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
         public void GetSpectrumData(float[] samples, int channel, FFTWindow window) => Array.Clear(samples, 0, samples.Length);
     }
 
