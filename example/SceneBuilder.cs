@@ -28,9 +28,8 @@ namespace Example
             Set(audio, "_sfxStreak", new[] { new AudioClip() });
 
             var main = Add<Main>(Child(root.transform, "Main"));
-            Get<Board>(main, "_board").transform.SetParent(Get<GameObject>(main, "_sceneParent").transform, false);
-
             var board = Get<Board>(main, "_board");
+            board.transform.SetParent(Get<GameObject>(main, "_sceneParent").transform, false);
             var tile = Get<Tile>(board, "_tilePrefab");
             tile.gameObject.tag = "Tile";
             Add<Renderer>(tile.gameObject);

@@ -19,21 +19,10 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform : ISocialPlatform
     {
-        private sealed class PlayGamesUser : ILocalUser
-        {
-            public bool authenticated { get; private set; }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                authenticated = true;
-                callback(true);
-            }
-        }
-
         public static bool DebugLogEnabled { get; set; }
         public static PlayGamesPlatform Instance { get; private set; }
 
-        public ILocalUser localUser { get; } = new PlayGamesUser();
+        public ILocalUser localUser { get; } = new LocalUser();
 
         public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration)
         {

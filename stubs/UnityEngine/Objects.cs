@@ -55,18 +55,8 @@ namespace UnityEngine
 
         private static Object Copy(Object original)
         {
-            if (original is Component component)
-            {
-                var map = Cloner.Clone(component.gameObject);
-                return (Object)map[component];
-            }
-            if (original is GameObject go)
-            {
-                return (Object)Cloner.Clone(go)[go];
-            }
-            var copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            Cloner.CopyFields(original, copy, new Dictionary<object, object>());
-            return copy;
+            GameObject go = original as GameObject ?? ((Component)original).gameObject;
+            return (Object)Cloner.Clone(go)[original];
         }
 
         public static void Destroy(Object obj)
@@ -329,7 +319,7 @@ namespace UnityEngine
             foreach (var child in go._transform._children) CollectHierarchy(child.gameObject, all);
         }
 
-        public static void CopyFields(object source, object target, Dictionary<object, object> map)
+        private static void CopyFields(object source, object target, Dictionary<object, object> map)
         {
             Assembly stubs = typeof(Object).Assembly;
             for (Type t = source.GetType(); t != null && t != typeof(object); t = t.BaseType)

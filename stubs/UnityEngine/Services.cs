@@ -24,19 +24,20 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine
 {
+    // The player on this phone: authenticating always succeeds.
+    internal sealed class LocalUser : ILocalUser
+    {
+        public bool authenticated { get; private set; }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            authenticated = true;
+            callback(true);
+        }
+    }
+
     public static class Social
     {
-        private sealed class LocalUser : ILocalUser
-        {
-            public bool authenticated { get; private set; }
-
-            public void Authenticate(Action<bool> callback)
-            {
-                authenticated = true;
-                callback(true);
-            }
-        }
-
         private sealed class LocalPlatform : ISocialPlatform
         {
             public ILocalUser localUser { get; } = new LocalUser();
