@@ -65,6 +65,8 @@ namespace Example
                 case "right": Input.PressKey(KeyCode.RightArrow); break;
                 case "up": Input.PressKey(KeyCode.UpArrow); break;
                 case "down": Input.PressKey(KeyCode.DownArrow); break;
+                case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); break;
+                case "swipe": Swipe(arg.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray()); break;
                 case "wait":
                     int frames = (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / FRAME);
                     for (int i = 1; i < frames; i++) Engine.Frame(FRAME);
@@ -75,6 +77,15 @@ namespace Example
                 default: throw new ArgumentException("unknown command: " + words[0]);
             }
             Engine.Frame(FRAME);
+        }
+
+        // The finger is down at the screen's centre for a frame, then moved by (DX, DY).
+        private static void Swipe(float[] delta)
+        {
+            var centre = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            Input.PressMouse(centre);
+            Engine.Frame(FRAME);
+            Input.PressMouse(centre + new Vector3(delta[0], delta[1], 0));
         }
 
         // What a scene button wired to that public method of the active instance does.

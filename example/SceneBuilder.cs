@@ -1,5 +1,6 @@
 // Does what the scene asset does in Unity: builds the camera, Main with its screens and board, and the
-// placeholder prefabs whose structure the game looks up. Every unassigned serialized reference gets a blank.
+// placeholder prefabs whose structure the game looks up, and the behaviours that only the scene creates.
+// Every unassigned serialized reference gets a blank; blank curves rise from 0 to 1.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -25,6 +26,7 @@ namespace Example
             Add<AudioSource>(camera);
             var audio = Add<DiscoAudio>(camera);
             Add<ToneChanger>(camera);
+            Add<ScreenshotTaker>(camera);
             Set(audio, "_sfxStreak", new[] { new AudioClip() });
 
             var main = Add<Main>(Child(root.transform, "Main"));
@@ -36,7 +38,27 @@ namespace Example
             var coin = Get<GameObject>(board, "_coinPrefab");
             coin.tag = "Coin";
             Add<BoxCollider>(coin).isTrigger = true;
-            Add<BoxCollider>(Get<Character>(main, "_characterHolderPrefab").gameObject);
+            Add<BoxCollider>(Get<Character>(main, "_characterHolderPrefab").gameObject).size = new Vector3(0.5f, 1f, 0.5f);
+            Set(board, "_comboLights", Enumerable.Range(0, 4).Select(i => Add<SquareLight>(Add<Renderer>(Child(board.transform, "comboLight" + i)).gameObject)).ToArray());
+            var spectrum = Get<SpectrumProcessor>(board, "_spectrumProcessor").transform;
+            var visualizer = Add<Visualizer>(Child(spectrum, "visualizer"));
+            Set(visualizer, "_array", Enumerable.Range(0, 4).Select(i => Add<Renderer>(Child(visualizer.transform, "bar" + i)).transform).ToArray());
+            Add<DjVisuals>(Child(spectrum, "dj"));
+            Add<Membrane>(Child(spectrum, "membrane"));
+
+            // The disco around the board, and the UI's backgrounds and scalers, as the scene asset holds them.
+            var scene = Get<GameObject>(main, "_sceneParent").transform;
+            Add<Renderer>(Child(Add<CrowdAnimation>(Child(scene, "crowd")).transform, "dancer"));
+            Add<ColorShuffler>(Add<Renderer>(Child(scene, "colorShuffler")).gameObject);
+            var hue = Add<HueColorChanger>(Child(scene, "hueColorChanger"));
+            Set(hue, "_saturation", 1f);
+            Set(hue, "_value", 1f);
+            Set(Add<HueScroll>(Child(scene, "hueScroll")), "_offsetSpeed", new Vector2(0.1f, 0f));
+            Add<RotateScript>(Child(scene, "rotating"));
+            Add<GradientColorChanger>(Child(main.transform, "gradientBackground"));
+            Set(Add<RawImageUVScroll>(Child(main.transform, "uvScrollBackground")), "_offsetSpeed", new Vector2(0.1f, 0f));
+            Add<ScaleByScreensize>(Child(main.transform, "scaledByScreensize"));
+            Add<ScreenSizeScaler>(Child(main.transform, "screenSizeScaler"));
             foreach (var character in GameCharacters.All)
             {
                 Resources.Register(character.PrefabPath, CharacterModel(character.Name));
@@ -122,6 +144,10 @@ namespace Example
 
         private static object Blank(Component owner, Type type, string name)
         {
+            if (type == typeof(AnimationCurve))
+            {
+                return AnimationCurve.EaseInOut(0, 0, 1, 1);
+            }
             if (type.IsArray)
             {
                 return Array.CreateInstance(type.GetElementType(), 0);

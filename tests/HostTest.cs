@@ -100,18 +100,20 @@ namespace DiscoDave.Tests
             Board.GetTileObject(line, column).GetComponent<Tile>().SetColor(colorIndex, Color.white);
         }
 
-        // Moves Dave one tile (painted in that colour when given) and runs frames until he lands.
-        protected GameStatus Land(string key, int color = -1)
+        // Moves Dave one tile by that arrow key, or by a swipe ("swipe up"), the tile painted in that colour
+        // when given, and runs frames until he lands.
+        protected GameStatus Land(string move, int color = -1)
         {
-            int line = _line + (key == "up" ? 1 : key == "down" ? -1 : 0);
-            int column = _column + (key == "right" ? 1 : key == "left" ? -1 : 0);
+            string key = move.Replace("swipe ", "");
+            int up = key == "up" ? 1 : key == "down" ? -1 : 0;
+            int right = key == "right" ? 1 : key == "left" ? -1 : 0;
             if (color >= 0)
             {
-                Paint(line, column, color);
+                Paint(_line + up, _column + right, color);
             }
-            _line = line;
-            _column = column;
-            return LandAgain(key);
+            _line += up;
+            _column += right;
+            return LandAgain(key == move ? key : $"swipe {right * 200} {up * 200}");
         }
 
         protected GameStatus LandAgain(string key = null)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -11,6 +12,8 @@ namespace DiscoDave.Tests
     // One test a job of DESIGN.md, played through the host as a player would.
     public class JobTests : HostTest
     {
+        private const BindingFlags FIELD = BindingFlags.Instance | BindingFlags.NonPublic;
+
         [Fact]
         public void StartShowsTheMenuWithBestAndCoinsAndOnAFirstRunOnlyTapToPlay()
         {
@@ -28,12 +31,12 @@ namespace DiscoDave.Tests
             Profile.BoughtProduct(IAPs.CoinMultiplier.Id);
             Start();
             Play();
-            var hit = Land("right", Board.GetComboColorIndex());
+            var hit = Land("swipe right", Board.GetComboColorIndex());
             Assert.Equal((1L, 1), (hit.Score, hit.Combo));
             var coin = Resources.FindObjectsOfTypeAll<BoxCollider>().Single(c => c.tag == "Coin");
             coin.transform.position = Board.GetTileObject(2, 0).transform.position;
 
-            var cashed = Streak("up", "right");
+            var cashed = Streak("swipe up", "swipe right");
 
             Assert.Equal((7L, 0, 1), (cashed.Score, cashed.Combo, cashed.ComboCount));
             Assert.Contains("scoreVisuals=", Do("wait 0.5"));
@@ -162,9 +165,10 @@ namespace DiscoDave.Tests
         {
             Start();
             PlayAndDie();
-            Do("call ReviveScreen.CancelButtonHandler", "click FREE GIFT", "wait 3");
+            string screen = Do("call ReviveScreen.CancelButtonHandler", "click FREE GIFT", "wait 3");
 
             Assert.InRange(Profile.Coins, 119, 149);
+            Assert.Contains("giftCoins=" + (Profile.Coins - 99), screen);
             Assert.Contains("text=5h 59m UNTIL FREE GIFT", Do("call GiftScreen.BackButtonHandler"));
         }
 
@@ -175,7 +179,7 @@ namespace DiscoDave.Tests
             PlayAndDie();
             Do("call ReviveScreen.CancelButtonHandler", "click FREE COINS");
             Assert.Equal("RewardedVideo", Top);
-            Assert.Contains("profileCoins=124", Do("wait 3"));
+            Assert.Contains("giftCoins=25\n  profileCoins=124", Do("wait 3"));
 
             Assert.DoesNotContain("FREE COINS", Do("click continueButton"));
             Assert.Equal("GameOver", Top);
@@ -238,6 +242,37 @@ namespace DiscoDave.Tests
             Assert.All(GameCharacters.All, c => Assert.True(Profile.HasUnlockedCharacter(c.Id)));
             Assert.Equal("30 FPS", Resources.FindObjectsOfTypeAll<Text>().Single(t => t.isActiveAndEnabled && t.text.EndsWith("FPS")).text);
             Assert.Equal("[Scene > MainMenu]\n  tapToPlayLabel=TAP TO PLAY", Do("call CheatsScreen.ResetData"));
+        }
+
+        [Fact]
+        public void TheDiscoSceneTakesTheComboColourAndItsDecorationsMove()
+        {
+            Start();
+            Play();
+            Transform rotating = Resources.FindObjectsOfTypeAll<RotateScript>().Single().transform;
+            Quaternion before = rotating.rotation;
+            Land("right", Board.GetComboColorIndex());
+            Do("wait 0.5");
+
+            Color combo = ((Color[])typeof(Board).GetField("_colors", FIELD).GetValue(Board))[Board.GetComboColorIndex()];
+            var desk = (Material)typeof(DjDeskVisuals).GetField("_deskLightMaterial", FIELD).GetValue(Resources.FindObjectsOfTypeAll<DjDeskVisuals>().Single());
+            var lit = Resources.FindObjectsOfTypeAll<SquareLight>().Select(l => l.GetMaterial()).Append(desk).Select(m => m.GetColor("_Emission"));
+            Assert.Equal(Enumerable.Repeat(combo.ToString(), 5), lit.Select(c => new Color(c.r, c.g, c.b).ToString()));
+            Do("wait 3");
+            Assert.True(Resources.FindObjectsOfTypeAll<CrowdAnimation>().Single().GetComponent<Animation>().isPlaying);
+            Assert.NotEqual(before, rotating.rotation);
+        }
+
+        [Fact]
+        public void TheScreenshotKeyWritesTheCamerasViewAsAPng()
+        {
+            Start();
+            Do("key S");
+
+            string shot = Directory.GetFiles(".", "Disco Dave_*.png").Single();
+            byte[] png = File.ReadAllBytes(shot);
+            File.Delete(shot);
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
         }
 
         [Fact]

@@ -188,11 +188,52 @@ namespace UnityEngine
         public void Sample() { }
     }
 
-    // A curve with no keys, as a blank scene gives it: it evaluates to 0, as Unity's empty curve does.
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
+        }
+    }
+
+    // A curve through its keys: the cubic Hermite between the two keys around the time, clamped outside them.
+    // With no keys it evaluates to 0, as Unity's empty curve does.
     [Serializable]
     public sealed class AnimationCurve
     {
-        public float Evaluate(float time) => 0f;
+        public Keyframe[] keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0) return 0f;
+            if (time <= keys[0].time) return keys[0].value;
+            int i = 1;
+            while (i < keys.Length && keys[i].time < time) i++;
+            if (i == keys.Length) return keys[i - 1].value;
+            Keyframe a = keys[i - 1], b = keys[i];
+            float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
+            return (2 * t3 - 3 * t2 + 1) * a.value + (t3 - 2 * t2 + t) * dt * a.outTangent
+                + (-2 * t3 + 3 * t2) * b.value + (t3 - t2) * dt * b.inTangent;
+        }
     }
 
     // A gradient as a blank scene gives it: white all along, as Unity's default gradient is.
