@@ -14,6 +14,8 @@ namespace DiscoDave.Tests
     {
         private const BindingFlags FIELD = BindingFlags.Instance | BindingFlags.NonPublic;
 
+        private static Color[] Colors => (Color[])typeof(Board).GetField("_colors", FIELD).GetValue(Board);
+
         [Fact]
         public void StartShowsTheMenuWithBestAndCoinsAndOnAFirstRunOnlyTapToPlay()
         {
@@ -33,6 +35,8 @@ namespace DiscoDave.Tests
             Play();
             var hit = Land("swipe right", Board.GetComboColorIndex());
             Assert.Equal((1L, 1), (hit.Score, hit.Combo));
+            var daveMaterial = (Material)typeof(Character).GetField("_material", FIELD).GetValue(Dave);
+            Assert.Equal((Board.GetComboColorIndex() + 2) / 6f, daveMaterial.mainTextureOffset.y);
             var coin = Resources.FindObjectsOfTypeAll<BoxCollider>().Single(c => c.tag == "Coin");
             coin.transform.position = Board.GetTileObject(2, 0).transform.position;
 
@@ -40,6 +44,8 @@ namespace DiscoDave.Tests
 
             Assert.Equal((7L, 0, 1), (cashed.Score, cashed.Combo, cashed.ComboCount));
             Assert.Contains("scoreVisuals=", Do("wait 0.5"));
+            var pulsed = Board.GetTileObject(1, 0).GetComponent<Tile>();
+            Assert.Equal(Colors[pulsed.ColorIndex], pulsed.GetComponentInChildren<Renderer>().material.GetColor("_Emission"));
             Assert.InRange(cashed.Coins, 1, 2);
             Assert.Equal(99 + 3 * cashed.Coins, Profile.Coins);
             Die();
@@ -55,6 +61,7 @@ namespace DiscoDave.Tests
             Assert.Equal("Tutorial0", Top);
             Land("right");
             StepUntil(() => Top == "Tutorial1");
+            Bound<ITutorial>().Consume(TutorialEventTranslator.Translatate(CharacterEvent.None));
             Do("wait 0.6", "up");
             StepUntil(() => Top == "Tutorial2");
             Do("wait 0.6", "right");
@@ -254,7 +261,7 @@ namespace DiscoDave.Tests
             Land("right", Board.GetComboColorIndex());
             Do("wait 0.5");
 
-            Color combo = ((Color[])typeof(Board).GetField("_colors", FIELD).GetValue(Board))[Board.GetComboColorIndex()];
+            Color combo = Colors[Board.GetComboColorIndex()];
             var desk = (Material)typeof(DjDeskVisuals).GetField("_deskLightMaterial", FIELD).GetValue(Resources.FindObjectsOfTypeAll<DjDeskVisuals>().Single());
             var lit = Resources.FindObjectsOfTypeAll<SquareLight>().Select(l => l.GetMaterial()).Append(desk).Select(m => m.GetColor("_Emission"));
             Assert.Equal(Enumerable.Repeat(combo.ToString(), 5), lit.Select(c => new Color(c.r, c.g, c.b).ToString()));

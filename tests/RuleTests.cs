@@ -246,6 +246,7 @@ namespace DiscoDave.Tests
             Assert.Equal(2, GameCharacters.All.Count(c => profile.HasUnlockedCharacter(c.Id)));
             var robo = unlocker.GetCharacterUnlockDetails("robo_dave");
             Assert.False(robo.UnlockableByIAP || robo.UnlockableByCrossPromotion);
+            Assert.Equal(string.Empty, robo.Character.Id);
             unlocker.UnlockAllCharacters();
             Assert.False(unlocker.DoLotteryExtraction().IsNew);
         }

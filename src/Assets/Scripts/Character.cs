@@ -255,7 +255,7 @@ namespace DiscoDave
 			_boardColorIndex = boardColorIndex;
 
 			float colorValue = (int)(BoardToCharacterColor(comboColorIndex));
-			float texOffsetY = 1.0f / 6.0f;
+			float texOffsetY = colorValue / COLOR_COUNT;
 			_material.mainTextureOffset = new Vector2(0.0f, texOffsetY);
 			_trail.material.color = trailColor;
 		}

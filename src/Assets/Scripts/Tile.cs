@@ -17,6 +17,7 @@ namespace DiscoDave
         private int _line;
 		private int _column;
 		private int _colorIndex;
+		private Color _color;
 		public int Line
 		{
 			get
@@ -41,6 +42,7 @@ namespace DiscoDave
 		public void SetColor(int newIndex, Color newColor)
 		{
 			_colorIndex = newIndex;
+			_color = newColor;
 			_material.SetColor(EMISSION_COLOR_ID, newColor);
             foreach(var ray in _lightRays)
             {
@@ -69,6 +71,7 @@ namespace DiscoDave
 		}
 		public void Pulsate(AnimationCurve curve)
 		{
+			StopAllCoroutines();
 			StartCoroutine(LightTileCoroutine(curve));
 		}
 
@@ -76,15 +79,14 @@ namespace DiscoDave
 		{
 			float t = 0f;
 			var from = Color.white;
-			var to = _material.GetColor(EMISSION_COLOR_ID);
 			while(t < 1f)
 			{
-				var tempColor = Color.Lerp(from,to, curve.Evaluate(t));
+				var tempColor = Color.Lerp(from,_color, curve.Evaluate(t));
 				_material.SetColor(EMISSION_COLOR_ID, tempColor);
 				t = Mathf.Clamp01(t+ Time.deltaTime * PULSATE_SPEED);
 				yield return null;
 			}
-			_material.SetColor(EMISSION_COLOR_ID, to);
+			_material.SetColor(EMISSION_COLOR_ID, _color);
 		}
 	}
 }

@@ -87,7 +87,8 @@ namespace DiscoDave
         private CharacterOffer GetOfferForCharacter(string characterId)
         {
 			CharacterOffer offer = CharacterOffers.Empty;
-            _charactersData.TryGetValue(characterId, out offer);
+            if (_charactersData.TryGetValue(characterId, out var found))
+                offer = found;
             return offer;
         }
 

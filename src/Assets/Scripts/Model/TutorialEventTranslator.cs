@@ -19,7 +19,8 @@ namespace DiscoDave
 		{
 			var tevent = TutorialEvents.Empty;
 			
-			_characterEvents.TryGetValue(cevent, out tevent);
+			if (_characterEvents.TryGetValue(cevent, out var found))
+				tevent = found;
 			
 			return tevent;			
 		}
