@@ -88,7 +88,7 @@ namespace DiscoDave
 
 		public static MouseSwipe ResolutionIndependent(IdSource idSource, float swipeMinInches)
 		{
-			var dpi = Screen.dpi;
+			var dpi = Screen.dpi > 0 ? Screen.dpi : 160f;
 			var minDist = swipeMinInches * dpi;
 			return new MouseSwipe(idSource, minDist);
 		}

@@ -240,7 +240,7 @@ namespace DiscoDave
                 string newScore = displayedScore.ToString("F0");
                 if (_scoreText.text != newScore)
                 {
-                    _audio.PlayScoreTick(0.5f + 0.5f * displayedScore / score);
+                    _audio.PlayScoreTick(0.5f + 0.5f * displayedScore / Mathf.Max(score, 1));
                     _scoreText.text = newScore;
                 }
                 t += Time.deltaTime;

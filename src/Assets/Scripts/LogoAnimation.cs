@@ -65,6 +65,7 @@ public class LogoAnimation : MonoBehaviour
 			t += Time.deltaTime * _speed;
 			yield return null;
 		}
+		obj.position = to;
 		obj.gameObject.SetActive(!hide);
 	}
 }

@@ -34,6 +34,7 @@ namespace DiscoDave
                 _camera.targetTexture = null;
                 Destroy(renderTexture);
                 byte[] bytes = image.EncodeToPNG();
+                Destroy(image);
                 var filename = string.Format("{0}_{1}.png", Application.productName, DateTime.Now.ToFileTime().ToString());
                 File.WriteAllBytes(filename, bytes);
             }

@@ -54,6 +54,7 @@ namespace DiscoDave
 		}
 		public void Highlight()
 		{
+			StopAllCoroutines();
 			StartCoroutine(HighlightCoroutine());
 		}
 		IEnumerator HighlightCoroutine()
@@ -67,6 +68,7 @@ namespace DiscoDave
 			{
 				t = Mathf.Clamp01(t+ Time.unscaledDeltaTime/burstTime);
 				SetColor(Color.Lerp(fromColor, _toColor, _burstCurve.Evaluate(t)));
+				_color = _toColor;
 				yield return null;
 			}
 		}

@@ -122,7 +122,7 @@ namespace DiscoDave {
                 case State.None:
                 case State.Dragging: break;
                 case State.Gliding: {
-                    var atRest = Math.Abs(_scrollRect.velocity.x) < _snapAtVelocity;
+                    var atRest = Math.Abs(_scrollRect.velocity.x) < _snapAtVelocity && _items.Length > 0;
                     if (atRest) {
                         _scrollRect.StopMovement();
                         _scrollSnappedItemIndex = NearestIndexToSnap();

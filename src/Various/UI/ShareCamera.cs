@@ -54,9 +54,11 @@ namespace DiscoDave
             Debug.Log("Resetting stuff...");
             RenderTexture.active = null;
             camera.targetTexture = null;
+            Destroy(rt);
             // save on disk
             var bytes = image.EncodeToPNG();
             File.WriteAllBytes(path, bytes);
+            Destroy(image);
 
             // cleanup
             Debug.Log("Destroying Character Copy...");
