@@ -88,7 +88,7 @@ namespace DiscoDave
 
 		public static MouseSwipe ResolutionIndependent(IdSource idSource, float swipeMinInches)
 		{
-			var dpi = Screen.dpi > 0 ? Screen.dpi : 160f;
+			var dpi = Screen.dpi > 0 ? Screen.dpi : 160f; // 0 when the device doesn't report it
 			var minDist = swipeMinInches * dpi;
 			return new MouseSwipe(idSource, minDist);
 		}

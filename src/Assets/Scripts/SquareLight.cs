@@ -68,7 +68,7 @@ namespace DiscoDave
 			{
 				t = Mathf.Clamp01(t+ Time.unscaledDeltaTime/burstTime);
 				SetColor(Color.Lerp(fromColor, _toColor, _burstCurve.Evaluate(t)));
-				_color = _toColor;
+				_color = _toColor; // the light keeps its own colour under the burst
 				yield return null;
 			}
 		}

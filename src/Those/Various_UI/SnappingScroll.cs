@@ -122,8 +122,8 @@ namespace DiscoDave {
                 case State.None:
                 case State.Dragging: break;
                 case State.Gliding: {
-                    var atRest = Math.Abs(_scrollRect.velocity.x) < _snapAtVelocity && _items.Length > 0;
-                    if (atRest) {
+                    var atRest = Math.Abs(_scrollRect.velocity.x) < _snapAtVelocity;
+                    if (atRest && _items.Length > 0) {
                         _scrollRect.StopMovement();
                         _scrollSnappedItemIndex = NearestIndexToSnap();
                         _scrollSnappedOffset = OffsetForSnapOnItem(_scrollSnappedItemIndex);
