@@ -1,7 +1,5 @@
 using UnityEngine;
 
-// Tutorials
-
 namespace DiscoDave
 {
     public class TutorialCombosScreen : MonoBehaviour, FENBENOR.IScreen

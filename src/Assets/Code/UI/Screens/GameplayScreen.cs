@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// COMBO
 using FENBENOR.IAP;
 
 namespace DiscoDave

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Filter
-
 namespace DiscoDave
 {
     public class ReviveScreen : MonoBehaviour, FENBENOR.IScreen
