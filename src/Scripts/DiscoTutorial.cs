@@ -24,33 +24,33 @@ namespace DiscoDave
 
 		private IEnumerable<TutorialStep> TutorialSteps()
 		{
-			Action my = () => { };
-			TutorialStep lol = new TutorialStep(TutorialEvents.GameStarted, ShowScreen(Screens.TutorialControls, false));
-			TutorialStep GameStarted = new TutorialStep(TutorialEvents.DaveMoved, PopScreen(true));
-			TutorialStep GameStopped = new TutorialStep(TutorialEvents.DaveHitGround, my);
+			Action doNothing = () => { };
+			TutorialStep GameStarted = new TutorialStep(TutorialEvents.GameStarted, ShowScreen(Screens.TutorialControls, false));
+			TutorialStep PlayerMoved = new TutorialStep(TutorialEvents.DaveMoved, PopScreen(true));
+			TutorialStep GameStopped = new TutorialStep(TutorialEvents.DaveHitGround, doNothing);
 			TutorialStep PlayerJumping = new TutorialStep(TutorialEvents.DaveAtMaxHeight, ShowScreen(Screens.TutorialRules, true));
-			TutorialStep ColorTimeout = new TutorialStep(TutorialEvents.TutorialColorTimeout, my);
+			TutorialStep ColorTimeout = new TutorialStep(TutorialEvents.TutorialColorTimeout, doNothing);
 			TutorialStep ColorDead = new TutorialStep(TutorialEvents.UserSwiped, PopScreen(true));
 			TutorialStep ComboJump = new TutorialStep(TutorialEvents.DaveAtMaxHeight, new System.Action(ShowCombos));
-			TutorialStep ComboTimeout = new TutorialStep(TutorialEvents.TutorialComboTimeout, my);
+			TutorialStep ComboTimeout = new TutorialStep(TutorialEvents.TutorialComboTimeout, doNothing);
 			TutorialStep ComboDead = new TutorialStep(TutorialEvents.UserSwiped, new System.Action(CloseCombos));
-			TutorialStep SecondPlayerJump = new TutorialStep(TutorialEvents.DaveAtMaxHeight, my);
+			TutorialStep SecondPlayerJump = new TutorialStep(TutorialEvents.DaveAtMaxHeight, doNothing);
 			TutorialStep SecondDead = new TutorialStep(TutorialEvents.UserSwiped, new System.Action(() =>
 			{
 				_playerProfile.PlayedTutorial = true;
 			}));
 
-			yield return lol; // GameStarted;
-			yield return GameStarted; // PlayerMoved;
-			yield return GameStopped; // GameStopped;
-			yield return PlayerJumping; // PlayerJumping;
-			yield return ColorTimeout; // ColorTimeout;
-			yield return ColorDead; // ColorDead;
-			yield return ComboJump; // ComboJump;
-			yield return ComboTimeout; // ComboTimeout;
-			yield return ComboDead; // ComboDead;
-			yield return SecondPlayerJump; // SecondPlayerJump;
-			yield return SecondDead; // SecondDead;
+			yield return GameStarted;
+			yield return PlayerMoved;
+			yield return GameStopped;
+			yield return PlayerJumping;
+			yield return ColorTimeout;
+			yield return ColorDead;
+			yield return ComboJump;
+			yield return ComboTimeout;
+			yield return ComboDead;
+			yield return SecondPlayerJump;
+			yield return SecondDead;
 		}
 
 		private Action ShowScreen(ScreenId id, bool pauseGame)
