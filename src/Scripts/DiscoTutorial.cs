@@ -31,14 +31,14 @@ namespace DiscoDave
 			TutorialStep PlayerJumping = new TutorialStep(TutorialEvents.DaveAtMaxHeight, ShowScreen(Screens.TutorialRules, true));
 			TutorialStep ColorTimeout = new TutorialStep(TutorialEvents.TutorialColorTimeout, doNothing);
 			TutorialStep ColorDead = new TutorialStep(TutorialEvents.UserSwiped, PopScreen(true));
-			TutorialStep ComboJump = new TutorialStep(TutorialEvents.DaveAtMaxHeight, new System.Action(ShowCombos));
+			TutorialStep ComboJump = new TutorialStep(TutorialEvents.DaveAtMaxHeight, ShowCombos);
 			TutorialStep ComboTimeout = new TutorialStep(TutorialEvents.TutorialComboTimeout, doNothing);
-			TutorialStep ComboDead = new TutorialStep(TutorialEvents.UserSwiped, new System.Action(CloseCombos));
+			TutorialStep ComboDead = new TutorialStep(TutorialEvents.UserSwiped, CloseCombos);
 			TutorialStep SecondPlayerJump = new TutorialStep(TutorialEvents.DaveAtMaxHeight, doNothing);
-			TutorialStep SecondDead = new TutorialStep(TutorialEvents.UserSwiped, new System.Action(() =>
+			TutorialStep SecondDead = new TutorialStep(TutorialEvents.UserSwiped, () =>
 			{
 				_playerProfile.PlayedTutorial = true;
-			}));
+			});
 
 			yield return GameStarted;
 			yield return PlayerMoved;

@@ -41,8 +41,8 @@ namespace DiscoDave
 		public Character BuildCharacter(CharacterDef data)
 		{
 			var charPrefab = PrefabForCharacter(data);
-			var charInstance = UnityEngine.Object.Instantiate(charPrefab) as GameObject;
-			var charHolder = UnityEngine.Object.Instantiate(_characterHolderPrefab.gameObject) as GameObject;
+			var charInstance = UnityEngine.Object.Instantiate(charPrefab);
+			var charHolder = UnityEngine.Object.Instantiate(_characterHolderPrefab.gameObject);
 			var character = charHolder.GetComponent<Character>();
 
 			var body = charInstance.transform;

@@ -23,7 +23,7 @@ namespace DiscoDave
 			{
 				Destroy(_shadow);
 			}
-			_shadow = Instantiate(_shadowPrefab, _target.position, _shadowPrefab.transform.rotation) as GameObject;
+			_shadow = Instantiate(_shadowPrefab, _target.position, _shadowPrefab.transform.rotation);
 			_shadowTransform = _shadow.transform;
 			_groundLevelScale = _shadowTransform.localScale;
 			_airLevelScale = _groundLevelScale * 0.5f;

@@ -72,8 +72,8 @@ namespace DiscoDave
         private ScrollItem BuildScrollItem(CharacterDef characterData)
         {
             GameObject prefab = Resources.Load(characterData.PrefabPath) as GameObject;
-            GameObject instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
-            GameObject component = UnityEngine.Object.Instantiate(_characterItemComponentPrefab.gameObject) as GameObject;
+            GameObject instance = UnityEngine.Object.Instantiate(prefab);
+            GameObject component = UnityEngine.Object.Instantiate(_characterItemComponentPrefab.gameObject);
             UICharacterWrapper componentInstance = component.GetComponent<UICharacterWrapper>();
             componentInstance.Init(instance);
             var scrollItem = new ScrollItem

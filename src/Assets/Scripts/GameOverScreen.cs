@@ -143,7 +143,7 @@ namespace DiscoDave
             }
             else
             {
-                var remaining = (System.TimeSpan)status.UntilAvailable;
+                var remaining = status.UntilAvailable;
                 var builder = new StringBuilder();
                 builder = (remaining.Hours > 0) ? builder.AppendFormat("{0}h ", remaining.Hours) : builder;
                 builder = (remaining.Minutes > 0) ? builder.AppendFormat("{0}m ", remaining.Minutes) : builder;

@@ -76,7 +76,7 @@ namespace DiscoDave
         IEnumerator AnimateBonusCoroutine(long bonus)
         {
             //instancies new bonus text and adds it to the relevant objects list
-            var newBonus = (GameObject)Instantiate(_bonusText.gameObject);
+            var newBonus = Instantiate(_bonusText.gameObject);
             _bonusObjects.Add(newBonus);
             newBonus.transform.SetParent(_t, false);
 
