@@ -11,9 +11,7 @@ namespace FENBENOR
 			AndroidJavaObject ContentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
 
 			AndroidJavaClass Secure = new AndroidJavaClass("android.provider.Settings$Secure");
-			string android_id = Secure.CallStatic<string>("getString", ContentResolver, "android_id");
-
-			return android_id;
+			return Secure.CallStatic<string>("getString", ContentResolver, "android_id");
 		}
 	}
 }

@@ -76,12 +76,11 @@ namespace DiscoDave
             GameObject component = UnityEngine.Object.Instantiate(_characterItemComponentPrefab.gameObject);
             UICharacterWrapper componentInstance = component.GetComponent<UICharacterWrapper>();
             componentInstance.Init(instance);
-            var scrollItem = new ScrollItem
+            return new ScrollItem
             {
                 CharacterData = characterData,
                 UICharacter = componentInstance
             };
-            return scrollItem;
         }
 
         private void UpdateDataForScrollItem(ScrollItem item)

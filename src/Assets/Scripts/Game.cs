@@ -136,8 +136,7 @@ namespace DiscoDave
 
 		public float TriggerComboHint()
 		{
-			float value = _board.HighlightComboIndicator();
-			return value;
+			return _board.HighlightComboIndicator();
 		}
 
 		private void HandleCoinInteraction(GameObject other)

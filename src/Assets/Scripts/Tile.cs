@@ -81,8 +81,7 @@ namespace DiscoDave
 			var from = Color.white;
 			while(t < 1f)
 			{
-				var tempColor = Color.Lerp(from,_color, curve.Evaluate(t));
-				_material.SetColor(EMISSION_COLOR_ID, tempColor);
+				_material.SetColor(EMISSION_COLOR_ID, Color.Lerp(from,_color, curve.Evaluate(t)));
 				t = Mathf.Clamp01(t+ Time.deltaTime * PULSATE_SPEED);
 				yield return null;
 			}

@@ -29,9 +29,8 @@ namespace DiscoDave
             var characterCopy = Instantiate(characterPrefab);
             var shareLayer = LayerMask.NameToLayer("Share");
             characterCopy.layer = shareLayer;
-            var tmps = characterCopy.GetComponentsInChildren<Transform>();
-            foreach (var tmp in tmps) {
-                tmp.gameObject.layer = shareLayer;
+            foreach (var child in characterCopy.GetComponentsInChildren<Transform>()) {
+                child.gameObject.layer = shareLayer;
             }
 
             characterCopy.transform.SetParent(_characterHolder);

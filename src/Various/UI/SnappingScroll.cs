@@ -144,8 +144,7 @@ namespace DiscoDave {
             var contentOffset = ContentOffset();
             var maxOffset = windowWidth * _itemSnapProximity;
 
-            foreach (var item in _items) {
-                var currentItem = item;
+            foreach (var currentItem in _items) {
                 var dist = DistToFocus(currentItem, contentOffset, windowWidth);
                 var prox = 1.0f - Mathf.Min(dist / maxOffset, 1.0f);
                 var scale = Mathf.Lerp(_itemNormalScale, _itemSnappedScale, prox);
