@@ -155,7 +155,7 @@ namespace DiscoDave
 			_previvousJumpTime = _currentJumpTime;
 			_currentJumpTime += Time.deltaTime;
 			if (_currentJumpTime > MAX_JUMPTIME) {
-				_currentJumpTime -= 1;
+				_currentJumpTime -= MAX_JUMPTIME;
 				Interact(_latestTileObject);
 			}
 			_transform.position = new Vector3(_transform.position.x, _jumpCurve.Evaluate(_currentJumpTime / MAX_JUMPTIME), _transform.position.z);
@@ -300,12 +300,12 @@ namespace DiscoDave
 
 		private static CharacterColor BoardToCharacterColor(int boardColorIndex)
 		{
-			return (CharacterColor)(boardColorIndex + 2);
+			return (CharacterColor)(boardColorIndex + (int)CharacterColor.TileColor1);
 		}
 
 		private static int CharacterToBoardColor(CharacterColor color)
 		{
-			return (int)color - 2;
+			return (int)color - (int)CharacterColor.TileColor1;
 		}
 
 		public static void ChangeColor(GameObject character, CharacterColor characterColor)
